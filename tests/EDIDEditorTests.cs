@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using EDIDManager;
+using Xunit;
+
+namespace EDIDManager.Tests
+{
+	public class EDIDEditorTests
+	{
+		public static byte[] Hex(string s)
+		{
+			return s.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).Select(h => Convert.ToByte(h, 16)).ToArray();
+		}
+
+		public static byte[] WithChecksum(byte[] block)
+		{
+			block[127] = (byte)(256 - block.Take(127).Sum(b => b) % 256);
+			return block;
+		}
+
+		public static byte[] BaseBlock()
+		{
+			return WithChecksum(Hex(
+				"00 FF FF FF FF FF FF 00 10 AC A6 41 01 02 03 04 20 1C 01 04 A5 35 1E 78 EA " +
+				"EE 95 A3 54 4C 99 26 0F 50 54 A5 4B 00 81 80 A9 40 D1 C0 01 01 01 01 01 01 01 01 01 01 " +
+				"02 3A 80 18 71 38 2D 40 58 2C 45 00 0F 28 21 00 00 1E " +
+				"00 00 00 FF 00 41 42 43 31 32 33 0A 20 20 20 20 20 20 " +
+				"00 00 00 FD 00 38 4C 1E 53 11 00 0A 20 20 20 20 20 20 " +
+				"00 00 00 FC 00 44 45 4C 4C 20 55 32 34 31 34 48 0A 20 01 00"));
+		}
+
+		[Fact]
+		public void DecodesBaseBlock()
+		{
+			byte[] bytes = BaseBlock();
+			EDID_Editor edid = new EDID_Editor(bytes);
+			Assert.True(edid.IsHeaderValid());
+			var vendor = edid.GetVendorProductIdentification();
+			Assert.Equal("DEL", vendor.GetManufacturerName());
+			Assert.Equal("41A6", vendor.GetProductCode());
+			Assert.Equal("67305985", vendor.GetSerialNo());
+			Assert.Equal("32", vendor.GetWeek());
+			Assert.Equal("2018", vendor.GetYear());
+			Assert.Equal("1.4", edid.GetVersionAndRevision().GetVersion() + "." + edid.GetVersionAndRevision().GetRevision());
+			var basic = edid.GetBasicDisplayParams();
+			Assert.False(basic.IsAnalog());
+			Assert.Equal(2, basic.GetColorBitsDepth());
+			Assert.Equal(5, basic.GetDigitalVideoInterfaceStandardSupported());
+			Assert.Equal("53", basic.GetHorizontalScreenSize());
+			Assert.Equal("30", basic.GetVerticalScreenSize());
+			Assert.Equal("2.2000", basic.GetGamma());
+			Assert.True(basic.IsStandByMode() && basic.IsSuspendMode() && basic.IsVeryLowPower() && basic.IsNativePixel());
+			Assert.False(basic.IsRGBDefault() || basic.IsContinuousFrequency());
+			Assert.Equal(1, basic.GetAnalogDisplayColorType());
+			var color = edid.GetColorCaracteristics();
+			Assert.Equal("0.6396", color.GetRedX());
+			Assert.Equal("0.3135", color.GetWhiteX());
+			Assert.Equal("0.3291", color.GetWhiteY());
+			var established = edid.GetEstablishedTimings();
+			Assert.True(established.Is720x400_70HzIBM() && established.Is640x480_60HzIBM() && established.Is800x600_60Hz());
+			Assert.False(established.Is720x400_88HzIBM() || established.Is1024x768_87HzIBM() || established.Is1152x870_75HzApple());
+			Assert.True(established.Is1024x768_60HzVESA() && established.Is1280x1024_75Hz());
+			var standard = edid.GetStandardTimings();
+			Assert.Equal("1920", standard.GetPixels(3));
+			Assert.Equal(3, standard.GetAspectRatio(3));
+			Assert.Equal("60", standard.GetRefreshRate(3));
+			Assert.Equal(1, edid.GetExtensionBlockCount().GetNumExtensions());
+			Assert.Equal(bytes[127].ToString("X2"), edid.GetCheckSum().GetCheckSum());
+		}
+
+		[Fact]
+		public void DecodesDescriptors()
+		{
+			EDID_Editor edid = new EDID_Editor(BaseBlock());
+			var timing = edid.GetDetailedTiming1();
+			Assert.False(timing.IsDisplay());
+			Assert.Equal("148500", timing.GetPixelClock());
+			Assert.Equal("1920", timing.GetHorizontalAddressableVideo());
+			Assert.Equal("280", timing.GetHorizontalBlanking());
+			Assert.Equal("1080", timing.GetVerticalAddressableVideo());
+			Assert.Equal("45", timing.GetVerticalBlanking());
+			Assert.Equal("88", timing.GetHorizontalFrontPorch());
+			Assert.Equal("44", timing.GetHorizontalSyncPulse());
+			Assert.Equal("4", timing.GetVerticalFrontPorch());
+			Assert.Equal("5", timing.GetVerticalSyncPulse());
+			Assert.Equal("527", timing.GetHorizontalAddressableVideoImageSize());
+			Assert.Equal("296", timing.GetVerticalAddressableVideoImageSize());
+			Assert.Equal(60, timing.GetRefreshRate());
+			Assert.False(timing.IsInterlaced());
+			var serial = edid.GetDetailedTiming2();
+			Assert.True(serial.IsDisplay());
+			Assert.Equal(0xFF, serial.GetTagNumber());
+			Assert.Equal("ABC123\n      ", serial.GetASCIIString());
+			var limits = edid.GetDetailedTiming3();
+			Assert.Equal(0xFD, limits.GetTagNumber());
+			Assert.Equal("56", limits.GetMinVerticalRate());
+			Assert.Equal("76", limits.GetMaxVerticalRate());
+			Assert.Equal("30", limits.GetMinHorizontalRate());
+			Assert.Equal("83", limits.GetMaxHorizontalRate());
+			Assert.Equal("170", limits.GetMaxPixelClock());
+			Assert.Equal(0xFC, edid.GetDetailedTiming4().GetTagNumber());
+			Assert.Equal("DELL U2414H\n ", edid.GetDetailedTiming4().GetASCIIString());
+		}
+
+		[Fact]
+		public void EditsAndRebuildsBaseBlock()
+		{
+			EDID_Editor edid = new EDID_Editor(BaseBlock());
+			var vendor = edid.GetVendorProductIdentification();
+			vendor.SetManufacturerName("GSM");
+			vendor.SetProductCode("5B7F");
+			vendor.SetSerialNo("42");
+			vendor.SetWeek("10");
+			vendor.SetYear("2021");
+			edid.GetVersionAndRevision().SetRevision("3");
+			edid.GetBasicDisplayParams().SetHorizontalScreenSize("60");
+			edid.GetBasicDisplayParams().SetGamma("2.4");
+			edid.GetStandardTimings().SetStandardTimingUnused(3);
+			var timing = edid.GetDetailedTiming1();
+			timing.SetPixelClock("74250");
+			timing.SetHorizontalAddressableVideo("1280");
+			timing.SetHorizontalBlanking("370");
+			timing.SetVerticalAddressableVideo("720");
+			timing.SetVerticalBlanking("30");
+			var name = edid.GetDetailedTiming4();
+			name.SetDisplay();
+			name.SetTagNumber(0xFC);
+			name.SetASCIIString("LG TV");
+			edid.GetExtensionBlockCount().SetNumExtensions(0);
+			byte[] output = new byte[128];
+			edid.GetEDIDEditor(ref output);
+
+			EDID_Editor parsed = new EDID_Editor(output);
+			Assert.Equal("GSM", parsed.GetVendorProductIdentification().GetManufacturerName());
+			Assert.Equal("5B7F", parsed.GetVendorProductIdentification().GetProductCode());
+			Assert.Equal("42", parsed.GetVendorProductIdentification().GetSerialNo());
+			Assert.Equal("10", parsed.GetVendorProductIdentification().GetWeek());
+			Assert.Equal("2021", parsed.GetVendorProductIdentification().GetYear());
+			Assert.Equal("3", parsed.GetVersionAndRevision().GetRevision());
+			Assert.Equal("60", parsed.GetBasicDisplayParams().GetHorizontalScreenSize());
+			Assert.Equal("2.4000", parsed.GetBasicDisplayParams().GetGamma());
+			Assert.False(parsed.GetStandardTimings().IsStandardTimingUsed(3));
+			Assert.Equal("1280", parsed.GetDetailedTiming1().GetHorizontalAddressableVideo());
+			Assert.Equal("720", parsed.GetDetailedTiming1().GetVerticalAddressableVideo());
+			Assert.Equal(60, parsed.GetDetailedTiming1().GetRefreshRate());
+			Assert.Equal("LG TV\n       ", parsed.GetDetailedTiming4().GetASCIIString());
+			Assert.Equal(0, parsed.GetExtensionBlockCount().GetNumExtensions());
+			Assert.Equal(0, output.Sum(b => b) % 256);
+
+			byte[] broken = BaseBlock();
+			broken[0] = 0x12;
+			EDID_Editor fixedHeader = new EDID_Editor(broken);
+			Assert.False(fixedHeader.IsHeaderValid());
+			fixedHeader.MakeHeaderValid();
+			fixedHeader.GetEDIDEditor(ref output);
+			Assert.True(new EDID_Editor(output).IsHeaderValid());
+			Assert.Equal(BaseBlock(), output);
+		}
+	}
+}
