@@ -77,7 +77,7 @@ namespace EDIDManager
             {
                 // Data blocks sit between byte 4 and the timing offset, so they exist only when
                 // that offset is above 4.
-                return data[2] > 3;
+                return data[2] > 4;
             }
             public int GetDetailedTimingOffset()
             {
@@ -729,7 +729,7 @@ namespace EDIDManager
 				{
 					return false;
 				}
-                return ((this.data[num] & 0x9f) > 0);
+                return ((this.data[num] & 0x60) > 0);
 			}
 			public int GetHDMI_Vic_Len()
 			{
@@ -1155,7 +1155,7 @@ namespace EDIDManager
 				}
 				if ((this.data[17] & 96) == 32)
 				{
-					if ((this.data[17] & 16) == 0)
+					if ((this.data[17] & 1) == 0)
 					{
 						return 1;
 					}

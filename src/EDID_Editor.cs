@@ -96,9 +96,6 @@ namespace EDIDManager
 
 			public string GetWeek()
 			{
-				// A zero week is rewritten to 1 in the stored data as a side effect of reading it.
-				if(data[8] == 0)
-					data[8] = 1;
 				return data[8].ToString();
 			}
 			
@@ -537,7 +534,7 @@ namespace EDIDManager
 			{
 				try
 				{
-					data[2] = (byte)(100 / (float.Parse(size) + 99));
+					data[2] = (byte)(100 / float.Parse(size) - 99);
 				}
 				catch (Exception err) {}
 			}
@@ -1152,11 +1149,10 @@ namespace EDIDManager
 				{
 					int min = Int32.Parse(minv);
 					int max = Int32.Parse(maxv);
+					// The flags are cleared first, so none from an earlier call survive.
+					data[4] = 0;
 					if(min > 255)
 					{
-						// This assigns rather than ORs, so it clears any earlier flags. The later
-						// |= keep it. If min is 255 or less, data[4] is not reset and stale flags
-						// survive.
 						data[4] = 0x01;
 						min -= 255;
 					}
@@ -1448,7 +1444,7 @@ namespace EDIDManager
 
             public void SetPreferredAspectRatio(int prefAR)
 			{
-				data[15] = (byte) prefAR;
+				data[15] = (byte)(prefAR << 5);
 			}
 
 			public bool IsStandardCVTBlankingSupported()
@@ -1609,12 +1605,10 @@ namespace EDIDManager
 				UInt16 result = 0;
 				int bitNo = 9;
 		
-				// Uses the strict >, so an exact power of two lands one bit lower than calcXY
-				// would return.
 				for(float pos = -1; pos >= -10; pos--, bitNo--)
 				{
 					pw = (float)System.Math.Pow(2.0, pos);
-					if(val > pw)
+					if(val >= pw)
 					{
 						result |= (UInt16)(1<<bitNo);
 						val -= pw;
@@ -1849,7 +1843,7 @@ namespace EDIDManager
 					int idx = (descriptorIndex - 1) * 3;
 					int lines = Int32.Parse(alines) / 2 - 1;
 					data[6 + idx] = (byte)lines;
-					data[7 + idx] = (byte)((lines >> 4) & 0xF0);
+					data[7 + idx] |= (byte)((lines >> 4) & 0xF0);
 				}
 				catch(Exception err) {}
 			}
@@ -2147,7 +2141,7 @@ namespace EDIDManager
 				UInt16 ret;
 
 				ret = (UInt16) data[9];
-				ret += (UInt16)((data[11] >> 4) << 8);
+				ret += (UInt16)(((data[11] >> 4) & 0x03) << 8);
 				
 				return ret.ToString();
 			}
@@ -2308,13 +2302,13 @@ namespace EDIDManager
 
             public int GetStereoViewingSupport()
 			{
-				// Maps the bit 6-5 pattern together with bit 4 or bit 0 to codes 0 to 6, the
-				// inverse of SetStereoViewingSupport.
+				// Maps the bit 6-5 pattern together with bit 0 to codes 0 to 6, the inverse of
+				// SetStereoViewingSupport.
 				if((data[17] & 0x60) == 0x00)
 					return 0;
 				else if((data[17] & 0x60) == 0x20)
 				{
-					if((data[17] & 0x10) == 0x00)
+					if((data[17] & 0x01) == 0x00)
 						return 1;
 					else
 						return 3;

@@ -131,5 +131,29 @@ namespace EDIDManager.Tests
 			cea.GetCEAEditor(ref shortImage, 1);
 			Assert.Equal(new byte[128], shortImage);
 		}
+
+		[Fact]
+		public void FlagsFollowTheirOwnBits()
+		{
+			CEA_Editor cea = new CEA_Editor(Extension());
+			var timing = cea.GetDetailedTiming(0);
+			timing.SetInterlaced(false);
+			timing.SetStereoViewingSupport(3);
+			Assert.Equal(3, timing.GetStereoViewingSupport());
+
+			CEA_Editor timingsOnly = new CEA_Editor();
+			timingsOnly.AddDetailedTiming();
+			byte[] image = new byte[128];
+			timingsOnly.GetCEAEditor(ref image, 0);
+			Assert.Equal(4, timingsOnly.GetExtensionHeader().GetDetailedTimingOffset());
+			Assert.False(timingsOnly.GetExtensionHeader().HasDataBlock());
+
+			byte[] block = Extension();
+			foreach (var flags in new[] { new { Byte = 0x80, Multi = false }, new { Byte = 0x40, Multi = true }, new { Byte = 0x18, Multi = false } })
+			{
+				block[30] = (byte)flags.Byte;
+				Assert.Equal(flags.Multi, new CEA_Editor(block).GetVendorDataBlock(0).GetMulti3DPresent());
+			}
+		}
 	}
 }

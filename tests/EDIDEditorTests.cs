@@ -156,5 +156,57 @@ namespace EDIDManager.Tests
 			Assert.True(new EDID_Editor(output).IsHeaderValid());
 			Assert.Equal(BaseBlock(), output);
 		}
+
+		[Fact]
+		public void SettersAndGettersAgreeOnSharedBits()
+		{
+			EDID_Editor edid = new EDID_Editor(BaseBlock());
+			var timing = edid.GetDetailedTiming1();
+			timing.SetHorizontalFrontPorch("300");
+			timing.SetHorizontalSyncPulse("44");
+			Assert.Equal("300", timing.GetHorizontalFrontPorch());
+			Assert.Equal("44", timing.GetHorizontalSyncPulse());
+			timing.SetInterlaced(false);
+			timing.SetStereoViewingSupport(3);
+			Assert.Equal(3, timing.GetStereoViewingSupport());
+
+			edid.GetBasicDisplayParams().SetAspectRatioPortrait("0.75");
+			Assert.Equal("0.7519", edid.GetBasicDisplayParams().GetAspectRatioPortrait());
+
+			var cvt = edid.GetDetailedTiming2();
+			cvt.SetCVTAspectRatio(2, 1);
+			cvt.SetAddressableLines(2, "1080");
+			Assert.Equal(1, cvt.GetCVTAspectRatio(2));
+			Assert.Equal("1080", cvt.GetAddressableLines(2));
+
+			var limits = edid.GetDetailedTiming3();
+			limits.SetPreferredAspectRatio(1);
+			Assert.Equal(1, limits.GetPreferredAspectRatio());
+			limits.SetVerticalRates("48", "360", "30", "300");
+			Assert.Equal("360", limits.GetMaxVerticalRate());
+			limits.SetVerticalRates("48", "144", "30", "160");
+			Assert.Equal("144", limits.GetMaxVerticalRate());
+			Assert.Equal("160", limits.GetMaxHorizontalRate());
+
+			var whitePoints = edid.GetDetailedTiming4();
+			whitePoints.SetCPD("1", "0.5", "0.25", "2.2", "2", "0.3125", "0.328125", "1.8");
+			Assert.Equal("0.500000", whitePoints.GetWhiteX1());
+			Assert.Equal("0.250000", whitePoints.GetWhiteY1());
+			Assert.Equal("0.312500", whitePoints.GetWhiteX2());
+			Assert.Equal("0.328125", whitePoints.GetWhiteY2());
+		}
+
+		[Fact]
+		public void ZeroWeekReadsAndRebuildsUnchanged()
+		{
+			byte[] bytes = BaseBlock();
+			bytes[16] = 0;
+			WithChecksum(bytes);
+			EDID_Editor edid = new EDID_Editor(bytes);
+			Assert.Equal("0", edid.GetVendorProductIdentification().GetWeek());
+			byte[] output = new byte[128];
+			edid.GetEDIDEditor(ref output);
+			Assert.Equal(bytes, output);
+		}
 	}
 }
