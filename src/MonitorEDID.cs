@@ -125,7 +125,7 @@ namespace EDIDManager
             // Iterate over basepath SubKeys
             for (int i = 0; i < monitors.Length; i++)
             {
-                if (monitors[i].Contains(monitorName))
+                if (monitors[i].IndexOf(monitorName, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     RegistryKey key2 = key.OpenSubKey(monitors[i]);
 
