@@ -719,7 +719,7 @@ namespace EDIDManager
 		
 				double pw;
 				int pow = -1;
-				while(tmp_val > System.Math.Pow(2, -10))
+				while(bitMask != 0 && tmp_val > System.Math.Pow(2, -10))
 				{
 					pw = System.Math.Pow(2, pow);
 					if(tmp_val >= pw)
@@ -1843,7 +1843,7 @@ namespace EDIDManager
 					int idx = (descriptorIndex - 1) * 3;
 					int lines = Int32.Parse(alines) / 2 - 1;
 					data[6 + idx] = (byte)lines;
-					data[7 + idx] |= (byte)((lines >> 4) & 0xF0);
+					data[7 + idx] = (byte)((data[7 + idx] & 0x0F) | ((lines >> 4) & 0xF0));
 				}
 				catch(Exception err) {}
 			}
@@ -1858,9 +1858,7 @@ namespace EDIDManager
 			public void SetCVTAspectRatio(int descriptorIndex, int ar)
 			{
 				int ind = (descriptorIndex - 1) * 3;
-				// This overwrites the whole byte, including the high line bits, so call it before
-				// SetAddressableLines.
-				data[7 + ind] = (byte)(ar << 2);
+				data[7 + ind] = (byte)((data[7 + ind] & 0xF3) | (ar << 2));
 			}
 
 			public int GetPrefferedVerticalRate(int descriptorIndex)
@@ -1996,9 +1994,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(hav);
 					data[2] = ch.a;
-					// Assigns data[4], wiping the blanking nibble. Set the active value before
-					// SetHorizontalBlanking, because that call ORs.
-					data[4] = (byte) (ch.b << 4);
+					data[4] = (byte) ((data[4] & 0x0F) | (ch.b << 4));
 				}
 				catch(Exception err) {}
 			}
@@ -2021,7 +2017,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(hblnk);
 					data[3] = ch.a;
-					data[4] |= (byte) (ch.b & 0x0F);
+					data[4] = (byte) ((data[4] & 0xF0) | (ch.b & 0x0F));
 				}
 				catch(Exception err) {}
 			}
@@ -2044,8 +2040,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(vav);
 					data[5] = ch.a;
-					// The same ordering applies: vertical active before vertical blanking.
-					data[7] = (byte) (ch.b << 4);
+					data[7] = (byte) ((data[7] & 0x0F) | (ch.b << 4));
 				}
 				catch(Exception err) {}
 			}
@@ -2068,7 +2063,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(vertBlnk);
 					data[6] = ch.a;
-					data[7] |= (byte) (ch.b & 0x0F);
+					data[7] = (byte) ((data[7] & 0xF0) | (ch.b & 0x0F));
 				}
 				catch(Exception err) {}
 			}
@@ -2129,9 +2124,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(frontp);
 					data[8] = ch.a;
-					// Assigns data[11] and clears the other porch and sync bits, so call it before
-					// the setters that OR into byte 11.
-					data[11] = (byte) (ch.b << 6);
+					data[11] = (byte) ((data[11] & 0x3F) | (ch.b << 6));
 				}
 				catch(Exception err) {}
 			}
@@ -2154,7 +2147,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(hsyncp);
 					data[9] = ch.a;
-					data[11] |= (byte) (ch.b << 4);
+					data[11] = (byte) ((data[11] & 0xCF) | (ch.b << 4));
 				}
 				catch(Exception err) {}
 			}
@@ -2175,10 +2168,9 @@ namespace EDIDManager
 				try
 				{
 					byte t = (byte) Int32.Parse(vertfporch);
-					// Assigns data[10], so call it before SetVerticalSyncPulse.
-					data[10] = (byte) (t << 4);
+					data[10] = (byte) ((data[10] & 0x0F) | (t << 4));
 					t >>= 4;
-					data[11] |= (byte) (t << 2);
+					data[11] = (byte) ((data[11] & 0xF3) | (t << 2));
 				}
 				catch(Exception err) {}
 			}
@@ -2198,9 +2190,9 @@ namespace EDIDManager
 				try
 				{
 					byte t = (byte) Int32.Parse(vertsyncp);
-					data[10] |= (byte) (t & 0x0F);
+					data[10] = (byte) ((data[10] & 0xF0) | (t & 0x0F));
 					t >>= 4;
-					data[11] |= t;
+					data[11] = (byte) ((data[11] & 0xFC) | t);
 				}
 				catch(Exception err) {}
 			}
@@ -2224,9 +2216,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(horz);
 					data[12] = ch.a;
-					// Assigns data[14], so call it before the vertical image size, which ORs its
-					// nibble.
-					data[14] = (byte) (ch.b << 4);
+					data[14] = (byte) ((data[14] & 0x0F) | (ch.b << 4));
 				}
 				catch(Exception err) {}
 			}
@@ -2249,7 +2239,7 @@ namespace EDIDManager
 					ch = new MyUnion();
 					ch.w = (UInt16) Int32.Parse(vertadd);
 					data[13] = ch.a;
-					data[14] |= ch.b;
+					data[14] = (byte) ((data[14] & 0xF0) | ch.b);
 				}
 				catch(Exception err) {}
 			}

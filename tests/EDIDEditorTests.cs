@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using EDIDManager;
 using Xunit;
 
@@ -178,6 +179,10 @@ namespace EDIDManager.Tests
 			cvt.SetAddressableLines(2, "1080");
 			Assert.Equal(1, cvt.GetCVTAspectRatio(2));
 			Assert.Equal("1080", cvt.GetAddressableLines(2));
+			cvt.SetAddressableLines(2, "2160");
+			cvt.SetCVTAspectRatio(2, 3);
+			Assert.Equal(3, cvt.GetCVTAspectRatio(2));
+			Assert.Equal("2160", cvt.GetAddressableLines(2));
 
 			var limits = edid.GetDetailedTiming3();
 			limits.SetPreferredAspectRatio(1);
@@ -194,6 +199,31 @@ namespace EDIDManager.Tests
 			Assert.Equal("0.250000", whitePoints.GetWhiteY1());
 			Assert.Equal("0.312500", whitePoints.GetWhiteX2());
 			Assert.Equal("0.328125", whitePoints.GetWhiteY2());
+
+			var color = edid.GetColorCaracteristics();
+			Assert.True(Task.Run(() => color.SetColors("1.5", "0.25", "0.25", "0.25", "0.25", "0.25", "0.3125", "0.328125")).Wait(5000));
+			Assert.Equal("0.2500", color.GetRedY());
+			Assert.Equal("0.3125", color.GetWhiteX());
+
+			timing.SetHorizontalAddressableVideo("2560");
+			Assert.Equal("280", timing.GetHorizontalBlanking());
+			timing.SetHorizontalBlanking("160");
+			timing.SetVerticalBlanking("300");
+			timing.SetVerticalAddressableVideo("1440");
+			Assert.Equal("300", timing.GetVerticalBlanking());
+			timing.SetVerticalBlanking("41");
+			timing.SetHorizontalSyncPulse("300");
+			timing.SetVerticalSyncPulse("20");
+			timing.SetVerticalFrontPorch("36");
+			timing.SetHorizontalFrontPorch("48");
+			Assert.Equal(new[] { "300", "36", "20" }, new[] { timing.GetHorizontalSyncPulse(), timing.GetVerticalFrontPorch(), timing.GetVerticalSyncPulse() });
+			timing.SetHorizontalSyncPulse("32");
+			timing.SetVerticalFrontPorch("3");
+			timing.SetVerticalSyncPulse("5");
+			timing.SetHorizontalAddressableVideoImageSize("600");
+			Assert.Equal("296", timing.GetVerticalAddressableVideoImageSize());
+			timing.SetVerticalAddressableVideoImageSize("200");
+			Assert.Equal(new[] { "2560", "160", "1440", "41", "48", "32", "3", "5", "600", "200" }, new[] { timing.GetHorizontalAddressableVideo(), timing.GetHorizontalBlanking(), timing.GetVerticalAddressableVideo(), timing.GetVerticalBlanking(), timing.GetHorizontalFrontPorch(), timing.GetHorizontalSyncPulse(), timing.GetVerticalFrontPorch(), timing.GetVerticalSyncPulse(), timing.GetHorizontalAddressableVideoImageSize(), timing.GetVerticalAddressableVideoImageSize() });
 		}
 
 		[Fact]
