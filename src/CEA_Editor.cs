@@ -582,7 +582,7 @@ namespace EDIDManager
 			/// </summary>
 			public string GetPhysicalAddress()
 			{
-				if (this.length < 6)
+				if (this.length < 5)
 				{
 					return string.Empty;
 				}
@@ -604,7 +604,7 @@ namespace EDIDManager
 			/// </summary>
 			public void SetPhysicalAddress(string physAdd)
 			{
-				if (this.length < 6)
+				if (this.length < 5)
 				{
 					return;
 				}
@@ -622,7 +622,7 @@ namespace EDIDManager
 			}
 			public byte GetClbSupports()
 			{
-				if (this.length < 7)
+				if (this.length < 6)
 				{
 					return 0;
 				}
@@ -630,7 +630,7 @@ namespace EDIDManager
 			}
 			public void SetClbSupports(byte clb)
 			{
-				if (this.length < 7)
+				if (this.length < 6)
 				{
 					return;
 				}
@@ -641,7 +641,7 @@ namespace EDIDManager
 			/// </summary>
 			public string GetMaxTDMSClock()
 			{
-				if (this.length < 8)
+				if (this.length < 7)
 				{
 					return string.Empty;
 				}
@@ -654,7 +654,7 @@ namespace EDIDManager
             {
                 try
                 {
-                    if (this.length < 8)
+                    if (this.length < 7)
                     {
                         return;
                     }
@@ -671,7 +671,7 @@ namespace EDIDManager
             }
 			public bool GetLatencyPresent()
 			{
-				if (this.length < 9)
+				if (this.length < 8)
 				{
 					return false;
 				}
@@ -679,7 +679,7 @@ namespace EDIDManager
 			}
 			public bool GetInterlacedLatencyPresent()
 			{
-				if (this.length < 9)
+				if (this.length < 8)
 				{
 					return false;
 				}
@@ -687,7 +687,7 @@ namespace EDIDManager
 			}
 			public bool GetHDMIPresent()
 			{
-				if (this.length < 9)
+				if (this.length < 8)
 				{
 					return false;
 				}
@@ -949,6 +949,7 @@ namespace EDIDManager
 					MyUnion myUnion = default(MyUnion);
 					myUnion.w = (ushort)int.Parse(vertBlnk);
 					this.data[6] = myUnion.a;
+					this.data[7] = (byte)(this.data[7] & 240);
 					this.data[7] = (byte)(this.data[7] | (myUnion.b & 15));
 				}
 				catch (Exception ex)
@@ -992,6 +993,7 @@ namespace EDIDManager
 					MyUnion myUnion = default(MyUnion);
 					myUnion.w = (ushort)int.Parse(frontp);
 					this.data[8] = myUnion.a;
+					this.data[11] = (byte)(this.data[11] & 63);
 					this.data[11] = (byte)(this.data[11] | myUnion.b << 6);
 				}
 				catch (Exception ex)
@@ -1075,7 +1077,8 @@ namespace EDIDManager
 					MyUnion myUnion = default(MyUnion);
 					myUnion.w = (ushort)int.Parse(horz);
 					this.data[12] = myUnion.a;
-					this.data[14] = (byte)(myUnion.b << 4);
+					this.data[14] = (byte)(this.data[14] & 15);
+					this.data[14] = (byte)(this.data[14] | myUnion.b << 4);
 				}
 				catch (Exception ex)
 				{
@@ -1094,6 +1097,7 @@ namespace EDIDManager
 					MyUnion myUnion = default(MyUnion);
 					myUnion.w = (ushort)int.Parse(vertadd);
 					this.data[13] = myUnion.a;
+					this.data[14] = (byte)(this.data[14] & 240);
 					this.data[14] |= myUnion.b;
 				}
 				catch (Exception ex)

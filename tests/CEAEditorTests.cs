@@ -140,6 +140,12 @@ namespace EDIDManager.Tests
 			timing.SetInterlaced(false);
 			timing.SetStereoViewingSupport(3);
 			Assert.Equal(3, timing.GetStereoViewingSupport());
+			timing.SetHorizontalFrontPorch("300");
+			timing.SetHorizontalFrontPorch("110");
+			timing.SetHorizontalAddressableVideoImageSize("600");
+			Assert.Equal("398", timing.GetVerticalAddressableVideoImageSize());
+			timing.SetVerticalAddressableVideoImageSize("200");
+			Assert.Equal(new[] { "110", "40", "600", "200" }, new[] { timing.GetHorizontalFrontPorch(), timing.GetHorizontalSyncPulse(), timing.GetHorizontalAddressableVideoImageSize(), timing.GetVerticalAddressableVideoImageSize() });
 
 			CEA_Editor timingsOnly = new CEA_Editor();
 			timingsOnly.AddDetailedTiming();
@@ -153,6 +159,19 @@ namespace EDIDManager.Tests
 			{
 				block[30] = (byte)flags.Byte;
 				Assert.Equal(flags.Multi, new CEA_Editor(block).GetVendorDataBlock(0).GetMulti3DPresent());
+			}
+			block[29] = 0xE0;
+			foreach (int length in new[] { 5, 6, 7, 8 })
+			{
+				block[21] = (byte)(0x60 | length);
+				var vendor = new CEA_Editor(block).GetVendorDataBlock(0);
+				vendor.SetPhysicalAddress("2.1.0.0");
+				vendor.SetClbSupports(0x80);
+				vendor.SetMaxTDMSClock("300");
+				Assert.Equal("2.1.0.0", vendor.GetPhysicalAddress());
+				Assert.Equal(length < 6 ? 0 : 0x80, vendor.GetClbSupports());
+				Assert.Equal(length < 7 ? "" : "300", vendor.GetMaxTDMSClock());
+				Assert.Equal(new[] { length > 7, length > 7, length > 7 }, new[] { vendor.GetLatencyPresent(), vendor.GetInterlacedLatencyPresent(), vendor.GetHDMIPresent() });
 			}
 		}
 	}
