@@ -151,25 +151,34 @@ namespace EDIDManager
                                     if (hardwareID[0].StartsWith("MONITOR\\", StringComparison.OrdinalIgnoreCase) && MonitorKey.Contains(regkey))
                                     {
                                         // Read EDID from this key
-                                        if (key3.OpenSubKey("Control") != null)
+                                        RegistryKey control = key3.OpenSubKey("Control");
+                                        if (control != null)
                                         {
+                                            control.Close();
                                             var key4 = key3.OpenSubKey("Device Parameters\\");
 
                                             if (key4 != null)
                                             {
                                                 var val = (byte[])key4.GetValue("EDID");
 
+                                                key4.Close();
+                                                key3.Close();
+                                                key2.Close();
+                                                key.Close();
                                                 return val;
                                             }
                                         }
                                     }
                                 }
+                                key3.Close();
                             }
                         }
+                        key2.Close();
                     }
                 }
             }
 
+            key.Close();
             return null;
         }
     }
