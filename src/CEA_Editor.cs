@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -563,14 +564,14 @@ namespace EDIDManager
 			/// </summary>
 			public string GetRegistrationNumber()
 			{
-				uint num = (uint)this.data[1];
-				num += (uint)((uint)this.data[2] << 8);
-				num += (uint)((uint)this.data[3] << 16);
+				uint num = this.data[1];
+				num += (uint)this.data[2] << 8;
+				num += (uint)this.data[3] << 16;
 				return string.Format("{0:X6}", num);
 			}
 			public void SetRegistrationNumber(string regnum)
 			{
-				int num = int.Parse(regnum, System.Globalization.NumberStyles.HexNumber);
+				int num = int.Parse(regnum, NumberStyles.HexNumber);
 				this.data[1] = (byte)(num & 255);
 				num >>= 8;
 				this.data[2] = (byte)(num & 255);
@@ -586,17 +587,11 @@ namespace EDIDManager
 				{
 					return string.Empty;
 				}
-				int num = (int)(this.data[4] & 240) >> 4;
-				int num2 = (int)(this.data[4] & 15);
-				int num3 = (int)(this.data[5] & 240) >> 4;
-				int num4 = (int)(this.data[5] & 15);
-				return string.Format("{0:X1}.{1:X1}.{2:X1}.{3:X1}", new object[]
-				{
-					num,
-					num2,
-					num3,
-					num4
-				});
+				int a = (this.data[4] & 240) >> 4;
+				int b = this.data[4] & 15;
+				int c = (this.data[5] & 240) >> 4;
+				int d = this.data[5] & 15;
+				return string.Format("{0:X1}.{1:X1}.{2:X1}.{3:X1}", a, b, c, d);
 			}
 			/// <summary>
 			/// Needs four dot-separated hex parts; each should be one nibble, because a larger part
@@ -608,17 +603,13 @@ namespace EDIDManager
 				{
 					return;
 				}
-				byte b;
-				byte b2;
-				byte b3;
-				byte b4;
-				string[] value = physAdd.Split(new char[] { '.' });
-				b = byte.Parse(value[0], System.Globalization.NumberStyles.HexNumber);
-				b2 = byte.Parse(value[1], System.Globalization.NumberStyles.HexNumber);
-				b3 = byte.Parse(value[2], System.Globalization.NumberStyles.HexNumber);
-				b4 = byte.Parse(value[3], System.Globalization.NumberStyles.HexNumber);
-				this.data[4] = (byte)((int)b << 4 | (int)b2);
-				this.data[5] = (byte)((int)b3 << 4 | (int)b4);
+				string[] parts = physAdd.Split('.');
+				byte a = byte.Parse(parts[0], NumberStyles.HexNumber);
+				byte b = byte.Parse(parts[1], NumberStyles.HexNumber);
+				byte c = byte.Parse(parts[2], NumberStyles.HexNumber);
+				byte d = byte.Parse(parts[3], NumberStyles.HexNumber);
+				this.data[4] = (byte)(a << 4 | b);
+				this.data[5] = (byte)(c << 4 | d);
 			}
 			public byte GetClbSupports()
 			{
@@ -645,7 +636,7 @@ namespace EDIDManager
 				{
 					return string.Empty;
 				}
-				return ((int)this.data[7] * 5).ToString();
+				return (this.data[7] * 5).ToString();
 			}
             /// <summary>
             /// Parse errors are caught and dropped, leaving the byte as it was.
@@ -662,7 +653,7 @@ namespace EDIDManager
                     if (!string.IsNullOrEmpty(tdms))
                         b = (byte)(int.Parse(tdms) / 5);
                     else
-                        b = (byte)(0);
+                        b = 0;
                     this.data[7] = b;
                 }
                 catch (Exception ex)
@@ -699,110 +690,110 @@ namespace EDIDManager
 			/// </summary>
 			public bool Get3DPresent()
 			{
-				int num = 9;
+				int index = 9;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				if (this.length < num + 1)
+				if (this.length < index + 1)
 				{
 					return false;
 				}
-		        return ((this.data[num] & 0x80) == 0x80);
+		        return ((this.data[index] & 0x80) == 0x80);
 			}
 			public bool GetMulti3DPresent()
 			{
-				int num = 9;
+				int index = 9;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				if (this.length < num + 1)
+				if (this.length < index + 1)
 				{
 					return false;
 				}
-                return ((this.data[num] & 0x60) > 0);
+                return ((this.data[index] & 0x60) > 0);
 			}
 			public int GetHDMI_Vic_Len()
 			{
-				int num = 10;
+				int index = 10;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				if (this.length < num + 1)
+				if (this.length < index + 1)
 				{
 					return 0;
 				}
-				return (int)(this.data[num] & 0xe0) >> 5;
+				return (this.data[index] & 0xe0) >> 5;
 			}
 			public int GetHDMI_3D_Len()
 			{
-				int num = 10;
+				int index = 10;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				if (this.length < num + 1)
+				if (this.length < index + 1)
 				{
 					return 0;
 				}
-                return (int)(this.data[num] & 0x1f);
+                return this.data[index] & 0x1f;
 			}
 			/// <summary>
 			/// This offset also skips the VIC entries counted by GetHDMI_Vic_Len.
 			/// </summary>
 			public byte Get3D_Structure_all_0_7()
 			{
-				int num = 11;
+				int index = 11;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				num += this.GetHDMI_Vic_Len();
-				if (this.length < num + 1)
+				index += this.GetHDMI_Vic_Len();
+				if (this.length < index + 1)
 				{
 					return 0;
 				}
-				return this.data[num + 1];
+				return this.data[index + 1];
 			}
 			public byte Get3D_Structure_all_8_15()
 			{
-				int num = 11;
+				int index = 11;
 				if (this.GetLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
 				if (this.GetInterlacedLatencyPresent())
 				{
-					num += 2;
+					index += 2;
 				}
-				num += this.GetHDMI_Vic_Len();
-				if (this.length < num + 1)
+				index += this.GetHDMI_Vic_Len();
+				if (this.length < index + 1)
 				{
 					return 0;
 				}
-                return this.data[num];
+                return this.data[index];
 			}
 		}
 		public class Extended_Data_Block
