@@ -823,7 +823,6 @@ namespace EDIDManager
 		public class Detailed_Timing
 		{
 			private byte[] data = new byte[18];
-			private System.Text.ASCIIEncoding asciiEnc = new System.Text.ASCIIEncoding();
 			public Detailed_Timing()
 			{
                 // The default clock is stored in 10 kHz units, so this writes 16424.
@@ -844,8 +843,8 @@ namespace EDIDManager
 			}
 			public string GetPixelClock()
 			{
-				int num = (int)this.data[0];
-				num += (int)((ushort)((int)this.data[1] << 8));
+				int num = this.data[0];
+				num += this.data[1] << 8;
 				// Stored in 10 kHz units and returned in kHz, e.g. 0x2A30 gives 108000.
 				num *= 10;
 				return num.ToString();
@@ -867,8 +866,8 @@ namespace EDIDManager
 			}
 			public string GetHorizontalAddressableVideo()
 			{
-				int num = (int)this.data[2];
-				num += (int)((ushort)((int)(this.data[4] >> 4) << 8));
+				int num = this.data[2];
+				num += (this.data[4] >> 4) << 8;
 				return num.ToString();
 			}
 			public void SetHorizontalAddressableVideo(string hav)
@@ -889,8 +888,8 @@ namespace EDIDManager
 			}
 			public string GetHorizontalBlanking()
 			{
-				int num = (int)this.data[3];
-				num += (int)((ushort)(((int)this.data[4] & 15) << 8));
+				int num = this.data[3];
+				num += (this.data[4] & 15) << 8;
 				return num.ToString();
 			}
 			public void SetHorizontalBlanking(string hblnk)
@@ -909,8 +908,8 @@ namespace EDIDManager
 			}
 			public string GetVerticalAddressableVideo()
 			{
-				int num = (int)this.data[5];
-				num += (int)((ushort)((int)(this.data[7] & 240) << 4));
+				int num = this.data[5];
+				num += (this.data[7] & 240) << 4;
 				return num.ToString();
 			}
 			public void SetVerticalAddressableVideo(string vav)
@@ -929,8 +928,8 @@ namespace EDIDManager
 			}
 			public string GetVerticalBlanking()
 			{
-				int num = (int)this.data[6];
-				num += (int)((ushort)(((int)this.data[7] & 15) << 8));
+				int num = this.data[6];
+				num += (this.data[7] & 15) << 8;
 				return num.ToString();
 			}
 			public void SetVerticalBlanking(string vertBlnk)
@@ -953,28 +952,28 @@ namespace EDIDManager
 			/// </summary>
 			public int GetRefreshRate()
 			{
-				int num = (int)this.data[0];
-				num += (int)((ushort)((int)this.data[1] << 8));
-				num *= 10;
-				ushort num2 = (ushort)this.data[2];
-				num2 += (ushort)((ushort)((int)(this.data[4] >> 4) << 8));
-				ushort num3 = (ushort)this.data[3];
-				num3 += (ushort)((ushort)(((int)this.data[4] & 15) << 8));
-				num2 += num3;
-				ushort num4 = (ushort)this.data[5];
-				num4 += (ushort)((ushort)((int)(this.data[7] >> 4) << 8));
-				ushort num5 = (ushort)this.data[6];
-				num5 += (ushort)((ushort)(((int)this.data[7] & 15) << 8));
-				num4 += num5;
-				int num6 = num * 1000;
+				int pixel = this.data[0];
+				pixel += this.data[1] << 8;
+				pixel *= 10;
+				ushort ha_val = this.data[2];
+				ha_val += (ushort)((this.data[4] >> 4) << 8);
+				ushort hb_val = this.data[3];
+				hb_val += (ushort)((this.data[4] & 15) << 8);
+				ha_val += hb_val;
+				ushort va_val = this.data[5];
+				va_val += (ushort)((this.data[7] >> 4) << 8);
+				ushort vb_val = this.data[6];
+				vb_val += (ushort)((this.data[7] & 15) << 8);
+				va_val += vb_val;
+				int ret = pixel * 1000;
                 // A zero total gives 0 rather than a division by zero.
-                if (num2 * num4 != 0) num6 /= num2 * num4; else num6 = 0;
-				return num6;
+                if (ha_val * va_val != 0) ret /= ha_val * va_val; else ret = 0;
+				return ret;
 			}
 			public string GetHorizontalFrontPorch()
 			{
-				int num = (int)this.data[8];
-				num += (int)((ushort)((int)(this.data[11] >> 6) << 8));
+				int num = this.data[8];
+				num += (this.data[11] >> 6) << 8;
 				return num.ToString();
 			}
 			public void SetHorizontalFrontPorch(string frontp)
@@ -993,8 +992,8 @@ namespace EDIDManager
 			}
 			public string GetHorizontalSyncPulse()
 			{
-				int num = (int)this.data[9];
-				num += (int)((ushort)(((int)this.data[11] & 48) << 4));
+				int num = this.data[9];
+				num += (this.data[11] & 48) << 4;
 				return num.ToString();
 			}
 			public void SetHorizontalSyncPulse(string hsyncp)
@@ -1014,8 +1013,8 @@ namespace EDIDManager
 			public string GetVerticalFrontPorch()
 			{
 				// Vertical porch and sync are 6 bits: 4 in byte 10 and 2 in byte 11.
-				int num = (int)(this.data[10] >> 4);
-				num += (int)((ushort)(((int)this.data[11] & 12) << 2));
+				int num = this.data[10] >> 4;
+				num += (this.data[11] & 12) << 2;
 				return num.ToString();
 			}
 			public void SetVerticalFrontPorch(string vertfporch)
@@ -1025,10 +1024,10 @@ namespace EDIDManager
 					// The value is cut to a byte; only its low 6 bits end up stored.
 					byte b = (byte)int.Parse(vertfporch);
 					this.data[10] = (byte)(this.data[10] & 15);
-					this.data[10] = (byte)((int)this.data[10] | (int)b << 4);
-					b = (byte)((int)b & 48);
+					this.data[10] = (byte)(this.data[10] | b << 4);
+					b = (byte)(b & 48);
 					this.data[11] = (byte)(this.data[11] & 243);
-					this.data[11] = (byte)((int)this.data[11] | (int)b >> 2);
+					this.data[11] = (byte)(this.data[11] | b >> 2);
 				}
 				catch (Exception ex)
 				{
@@ -1036,8 +1035,8 @@ namespace EDIDManager
 			}
 			public string GetVerticalSyncPulse()
 			{
-				int num = (int)(this.data[10] & 15);
-				num += (int)((ushort)(((int)this.data[11] & 3) << 4));
+				int num = this.data[10] & 15;
+				num += (this.data[11] & 3) << 4;
 				return num.ToString();
 			}
 			public void SetVerticalSyncPulse(string vertsyncp)
@@ -1047,7 +1046,7 @@ namespace EDIDManager
 					byte b = (byte)int.Parse(vertsyncp);
 					this.data[10] = (byte)(this.data[10] & 240);
 					this.data[10] = (byte)(this.data[10] | (b & 15));
-					b = (byte)((int)b >> 4);
+					b = (byte)(b >> 4);
 					this.data[11] = (byte)(this.data[11] & 252);
 					this.data[11] = (byte)(this.data[11] | b);
 				}
@@ -1057,8 +1056,8 @@ namespace EDIDManager
 			}
 			public string GetHorizontalAddressableVideoImageSize()
 			{
-				int num = (int)this.data[12];
-				num += (int)((ushort)((int)(this.data[14] >> 4) << 8));
+				int num = this.data[12];
+				num += (this.data[14] >> 4) << 8;
 				return num.ToString();
 			}
 			public void SetHorizontalAddressableVideoImageSize(string horz)
@@ -1077,8 +1076,8 @@ namespace EDIDManager
 			}
 			public string GetVerticalAddressableVideoImageSize()
 			{
-				int num = (int)this.data[13];
-				num += (int)((ushort)(((int)this.data[14] & 15) << 8));
+				int num = this.data[13];
+				num += (this.data[14] & 15) << 8;
 				return num.ToString();
 			}
 			public void SetVerticalAddressableVideoImageSize(string vertadd)
@@ -1097,7 +1096,7 @@ namespace EDIDManager
 			}
 			public string GetRightHorizontalBorder()
 			{
-				int num = (int)this.data[15];
+				int num = this.data[15];
 				return num.ToString();
 			}
 			public void SetRightHorizontalBorder(string rhorz)
@@ -1112,7 +1111,7 @@ namespace EDIDManager
 			}
 			public string GetTopVerticalBorder()
 			{
-				int num = (int)this.data[16];
+				int num = this.data[16];
 				return num.ToString();
 			}
 			public void SetTopVerticalBorder(string vBord)
@@ -1175,7 +1174,7 @@ namespace EDIDManager
 						return 6;
 					}
 				}
-				} 
+			}
 			/// <summary>
 			/// Only ORs bits in; earlier stereo bits are not cleared, and mode 0 changes nothing.
 			/// </summary>
