@@ -62,13 +62,11 @@ namespace EDIDManager
 
             public string GetTag()
             {
-                int iData = data[0];
                 return data[0].ToString();
             }
             public string GetRevisionNumber()
             {
-                int iData = data[1];
-                return iData.ToString();
+                return data[1].ToString();
             }
             public bool HasDetailedTiming()
             {
@@ -82,7 +80,7 @@ namespace EDIDManager
             }
             public int GetDetailedTimingOffset()
             {
-                return (int)(data[2]);
+                return data[2];
             }
             public int GetNumNativeDTD()
             {
@@ -184,7 +182,7 @@ namespace EDIDManager
 			}
 			public Video_Data_Block(byte[] input, int startAt)
 			{
-				this.length = (byte)(input[startAt] & 31);
+				this.length = input[startAt] & 31;
 				this.data = new byte[this.length + 1];
 				Array.Copy(input, startAt, this.data, 0, this.length + 1);
             }
@@ -314,8 +312,6 @@ namespace EDIDManager
 
 			private int length = 0;
 
-			private bool[] supported_formats = new bool[16];
-
             /// <summary>
             /// Indexed by the 4-bit format code from bits 6..3 of a descriptor's first byte; code 0
             /// maps to an empty name.
@@ -353,7 +349,7 @@ namespace EDIDManager
 			}
 			public Audio_Data_Block(byte[] input, int startAt)
 			{
-				this.length = (byte)(input[startAt] & 31);
+				this.length = input[startAt] & 31;
 				this.data = new byte[this.length + 1];
 				Array.Copy(input, startAt, this.data, 0, this.length + 1);
 			}
@@ -401,10 +397,9 @@ namespace EDIDManager
 			}
 			private void SetFormat(int toset, int index)
 			{
-				byte it = (byte)toset;
 				// Keeps the channel bits 2..0 and puts the format code in bits 6..3.
 				data[index] = (byte)(data[index] & 7);
-		        data[index] |= (byte)(it << 3);
+		        data[index] |= (byte)(toset << 3);
 			}
             public int GetFormatCodeFromIndex(int index)
             {
@@ -421,7 +416,7 @@ namespace EDIDManager
             public int GetChannelsByIndex(int index)
             {
                 // The field stores channels minus one; values outside 2..8 are reported as 2.
-                int temp = (int)((data[3 * index + 1] & 0x07) + 1);
+                int temp = (data[3 * index + 1] & 0x07) + 1;
                 if (temp < 2 || temp > 8)
                     temp = 2;
                 return temp;
@@ -481,7 +476,7 @@ namespace EDIDManager
             }
             public string GetMaxBitRateByIndex(int index)
             {
-                // The byte is in 8 kHz steps, e.g. 80 reads as 640.
+                // The byte is in 8 kbit/s steps, e.g. 80 reads as 640.
                 return (data[3 * index + 3] * 8).ToString();
             }
             public void SetMaxBitRateByIndex(int mbr, int index)
@@ -512,7 +507,7 @@ namespace EDIDManager
 			}
 			public Speaker_Data_Block(byte[] input, int startAt)
 			{
-				this.length = (byte)(input[startAt] & 31);
+				this.length = input[startAt] & 31;
 				this.data = new byte[this.length + 1];
 				Array.Copy(input, startAt, this.data, 0, this.length + 1);
 			}
@@ -549,7 +544,7 @@ namespace EDIDManager
 			}
 			public Vendor_Data_Block(byte[] input, int startAt)
 			{
-				this.length = (byte)(input[startAt] & 31);
+				this.length = input[startAt] & 31;
 				this.data = new byte[this.length + 1];
 				Array.Copy(input, startAt, this.data, 0, this.length + 1);
 			}
@@ -806,7 +801,7 @@ namespace EDIDManager
 			}
 			public Extended_Data_Block(byte[] input, int startAt)
 			{
-				this.length = (byte)(input[startAt] & 31);
+				this.length = input[startAt] & 31;
 				this.data = new byte[this.length + 1];
 				Array.Copy(input, startAt, this.data, 0, this.length + 1);
 			}
@@ -1241,7 +1236,7 @@ namespace EDIDManager
 				{
 					b += output[i];
 				}
-				int num = 256 - (int)b;
+				int num = 256 - b;
 				this.data[0] = (byte)num;
 				Array.Copy(this.data, 0, output, 127, 1);
 			}
