@@ -566,7 +566,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)(data[0] >> 6);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 
@@ -622,7 +622,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)((data[0] >> 4) & 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 
@@ -632,7 +632,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)((data[0] >> 2) & 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 		
@@ -642,7 +642,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)(data[0] & 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 
@@ -652,7 +652,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)(data[1] >> 6);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 
@@ -662,7 +662,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)((data[1] >> 4)& 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 
@@ -672,9 +672,9 @@ namespace EDIDManager
 				
 				a |= (UInt16)((data[1] >> 2)& 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
-				}
+			}
 
 			public string GetWhiteY()
 			{
@@ -682,7 +682,7 @@ namespace EDIDManager
 				
 				a |= (UInt16)(data[1] & 0x03);
 				
-				float f = CalculateTheValue(a);
+				float f = ConvertBinToFloat(a);
 				return String.Format("{0:F4}", f);	 
 			}
 		
@@ -690,20 +690,18 @@ namespace EDIDManager
 			/// Bit 9 is worth 1/2 and bit 0 is worth 1/1024. For example, 0x200 gives 0.5 and 0x155
 			/// gives about 0.333.
 			/// </summary>
-			private static float CalculateTheValue(UInt16 greenx)
+			private static float ConvertBinToFloat(UInt16 bits)
 			{
-				UInt16 and = 0x0200;
-				float GetValue = 0.0F;
+				UInt16 mask = 0x0200;
+				float result = 0.0F;
 
-				and = 0x0200;
-				GetValue = 0.0f;
 				for(int i=1; i<11; i++) 
 				{
-					if((greenx & and) == and)
-						GetValue += (float)(1.0 / System.Math.Pow(2, i));
-					and >>= 1;
+					if((bits & mask) == mask)
+						result += (float)(1.0 / System.Math.Pow(2, i));
+					mask >>= 1;
 				}
-				return GetValue;
+				return result;
 			}
 
 			/// <summary>
@@ -713,7 +711,7 @@ namespace EDIDManager
 			/// </summary>
 			private static UInt16 ConvertFloatToBin(double fval)
 			{
-				double tmp_val = (double) fval;
+				double tmp_val = fval;
 				UInt16 result = 0;
 				UInt16 bitMask = 0x0200;
 		
@@ -1109,7 +1107,6 @@ namespace EDIDManager
 
 			public void SetASCIIString(string str)
 			{
-				byte[] ret1 = new byte[13];
 				int len = str.Length;
 				if(len == 0)
 				{
@@ -1122,14 +1119,14 @@ namespace EDIDManager
 					// with spaces after it. Text longer than 13 characters throws, because this
 					// method has no catch.
 					len += 5;
-					ret1 = System.Text.Encoding.ASCII.GetBytes(str);
+					byte[] ascii = System.Text.Encoding.ASCII.GetBytes(str);
 					for(int i=5; i<=17; i++)
 						if(i == len)
 							data[i] = 0x0A;
 						else if(i > len)
 							data[i] = 0x20;
 						else
-							data[i] = ret1[i-5];
+							data[i] = ascii[i-5];
 				}
 			}
 
@@ -1684,12 +1681,12 @@ namespace EDIDManager
 				int bitNo = 0;
 		
 				// Bit 0 is worth 2^-10 and bit 9 is worth 2^-1, the same scale as
-				// CalculateTheValue.
+				// ConvertBinToFloat.
 				for(float pos = -10; pos <= -1; pos++, bitNo++)
 					if((val & (1<<bitNo)) != 0)
 						ans += (float)System.Math.Pow(2.0, pos);
 				return ans;
-	}
+			}
 
 			public string GetRedA3()
 			{
@@ -1762,7 +1759,7 @@ namespace EDIDManager
 			public void SetBitDefinitions1(byte et1)
 			{
 				data[5] = 0x0A;
-				data[6] = (byte)et1;
+				data[6] = et1;
 			}
 
 			public byte GetBitDefinitions2()
@@ -1772,7 +1769,7 @@ namespace EDIDManager
 
 			public void SetBitDefinitions2(byte et1)
 			{
-				data[7] = (byte)et1;
+				data[7] = et1;
 			}
 
 			public byte GetBitDefinitions3()
@@ -1782,7 +1779,7 @@ namespace EDIDManager
 
 			public void SetBitDefinitions3(byte et1)
 			{
-				data[8] = (byte)et1;
+				data[8] = et1;
 			}
 		
 			public byte GetBitDefinitions4()
@@ -1792,7 +1789,7 @@ namespace EDIDManager
 
 			public void SetBitDefinitions4(byte et1)
 			{
-				data[9] = (byte)et1;
+				data[9] = et1;
 			}
 
 			public byte GetBitDefinitions5()
@@ -1801,7 +1798,7 @@ namespace EDIDManager
 			}
 			public void SetBitDefinitions5(byte et1)
 			{
-				data[10] = (byte)et1;
+				data[10] = et1;
 			}
 
 			public byte GetBitDefinitions6()
@@ -1811,7 +1808,7 @@ namespace EDIDManager
 
 			public void SetBitDefinitions6(byte et1)
 			{
-				data[11] = (byte)et1;
+				data[11] = et1;
 			}
 
 			public bool IsCVT3DescriptorUsed(int descriptorIndex)
@@ -2348,7 +2345,7 @@ namespace EDIDManager
 
 			public byte GetSyncSignalDefinitions()
 			{
-				return (byte)(data[17]);
+				return data[17];
 			}
 
             public void SetSyncSignalDefinitions(byte signal)
@@ -2418,7 +2415,7 @@ namespace EDIDManager
 			}
 		}
 
-		//main class memebers
+		//main class members
 		private MyVendorPI vendor_product_identification;
 		private MyVersionAndRevision version_and_revision;
 		private MyBasicDisplayParams basic_display_params;
