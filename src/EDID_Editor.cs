@@ -1116,8 +1116,8 @@ namespace EDIDManager
 				else
 				{
 					// len becomes the index right after the text, which gets a 0x0A terminator,
-					// with spaces after it. Text longer than 13 characters throws, because this
-					// method has no catch.
+					// with spaces after it. Text of 13 characters or more fills all 13 bytes,
+					// cut at 13 and with no terminator.
 					len += 5;
 					byte[] ascii = System.Text.Encoding.ASCII.GetBytes(str);
 					for(int i=5; i<=17; i++)
