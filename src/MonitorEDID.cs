@@ -127,21 +127,21 @@ namespace EDIDManager
             {
                 if (monitors[i].IndexOf(monitorName, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    RegistryKey key2 = key.OpenSubKey(monitors[i]);
+                    RegistryKey monitor = key.OpenSubKey(monitors[i]);
 
-                    if (key2 != null)
+                    if (monitor != null)
                     {
-                        string[] monitorCodes = key2.GetSubKeyNames();
+                        string[] monitorCodes = monitor.GetSubKeyNames();
 
                         // Iterate over monitor SubKeys
                         for (int j = 0; j < monitorCodes.Length; j++)
                         {
-                            RegistryKey key3 = key2.OpenSubKey(monitorCodes[j]);
+                            RegistryKey instance = monitor.OpenSubKey(monitorCodes[j]);
 
-                            if (key3 != null)
+                            if (instance != null)
                             {
-                                string[] hardwareID = (string[])key3.GetValue("HardwareID");
-                                string regkey = (string)key3.GetValue("Driver");
+                                string[] hardwareID = (string[])instance.GetValue("HardwareID");
+                                string regkey = (string)instance.GetValue("Driver");
 
                                 if (hardwareID != null && regkey != null)
                                 {
@@ -151,29 +151,29 @@ namespace EDIDManager
                                     if (hardwareID[0].StartsWith("MONITOR\\", StringComparison.OrdinalIgnoreCase) && MonitorKey.Contains(regkey))
                                     {
                                         // Read EDID from this key
-                                        RegistryKey control = key3.OpenSubKey("Control");
+                                        RegistryKey control = instance.OpenSubKey("Control");
                                         if (control != null)
                                         {
                                             control.Close();
-                                            var key4 = key3.OpenSubKey("Device Parameters\\");
+                                            var parameters = instance.OpenSubKey("Device Parameters\\");
 
-                                            if (key4 != null)
+                                            if (parameters != null)
                                             {
-                                                var val = (byte[])key4.GetValue("EDID");
+                                                var val = (byte[])parameters.GetValue("EDID");
 
-                                                key4.Close();
-                                                key3.Close();
-                                                key2.Close();
+                                                parameters.Close();
+                                                instance.Close();
+                                                monitor.Close();
                                                 key.Close();
                                                 return val;
                                             }
                                         }
                                     }
                                 }
-                                key3.Close();
+                                instance.Close();
                             }
                         }
-                        key2.Close();
+                        monitor.Close();
                     }
                 }
             }
