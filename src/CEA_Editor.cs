@@ -1264,12 +1264,12 @@ namespace EDIDManager
 
 			this.extension_header = new Extension_Header();
 
-            video_data_blocks = new List<CEA_Editor.Video_Data_Block>();
-			audio_data_blocks = new List<CEA_Editor.Audio_Data_Block>();
-			speaker_data_blocks = new List<CEA_Editor.Speaker_Data_Block>();
-			vendor_data_blocks = new List<CEA_Editor.Vendor_Data_Block>();
-			extended_data_blocks = new List<CEA_Editor.Extended_Data_Block>();
-			detailed_timings = new List<CEA_Editor.Detailed_Timing>();
+            video_data_blocks = new List<Video_Data_Block>();
+			audio_data_blocks = new List<Audio_Data_Block>();
+			speaker_data_blocks = new List<Speaker_Data_Block>();
+			vendor_data_blocks = new List<Vendor_Data_Block>();
+			extended_data_blocks = new List<Extended_Data_Block>();
+			detailed_timings = new List<Detailed_Timing>();
 			this.check_sum = new Check_Sum();
 		}
         /// <summary>
@@ -1282,11 +1282,11 @@ namespace EDIDManager
             Array.Copy(input, data, 128);
             extension_header = new Extension_Header(data, 0);
       
-			video_data_blocks = new List<CEA_Editor.Video_Data_Block>();
-			audio_data_blocks = new List<CEA_Editor.Audio_Data_Block>();
-			speaker_data_blocks = new List<CEA_Editor.Speaker_Data_Block>();
-			vendor_data_blocks = new List<CEA_Editor.Vendor_Data_Block>();
-			extended_data_blocks = new List<CEA_Editor.Extended_Data_Block>();
+			video_data_blocks = new List<Video_Data_Block>();
+			audio_data_blocks = new List<Audio_Data_Block>();
+			speaker_data_blocks = new List<Speaker_Data_Block>();
+			vendor_data_blocks = new List<Vendor_Data_Block>();
+			extended_data_blocks = new List<Extended_Data_Block>();
 			detailed_timings = new List<Detailed_Timing>();
 
             int detailedoffset = extension_header.GetDetailedTimingOffset();
@@ -1346,7 +1346,7 @@ namespace EDIDManager
                 }
             }
 
-			check_sum = new CEA_Editor.Check_Sum(data, 127);
+			check_sum = new Check_Sum(data, 127);
 		}
         /// <summary>
         /// Rebuilds the block in a fixed order: audio, video, vendor, speaker and extended blocks,
